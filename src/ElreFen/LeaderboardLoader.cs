@@ -203,7 +203,7 @@ namespace ElreFen
 
 			if (Social.localUser.authenticated) 
 			{
-				Social.ReportScore(PlayerData.BestScore, "YOUR_LEADERBOARD_ID", success => 
+				Social.ReportScore(PlayerData.BestScore, leaderboardID, success => 
 				{
 					if (success) 
 					{

@@ -130,6 +130,8 @@ public class MenuManager : MonoBehaviour {
   }
 
   public void StartNewRecordMusic() {
+    mainLoop.clip = mainLoopNewRecord;
+    mainLoop.Play();
   }
 
   public void ResetSavedata() {
@@ -539,6 +541,7 @@ public class MenuManager : MonoBehaviour {
         });
       }
       gameOverMenu.SetActive(true);
+      goLeaderboard.ShowButton();
       goBestScore.gameObject.SetActive(true);
       playerController.OnGameOver();
     }
