@@ -137,5 +137,166 @@ namespace Tests
 			Assert.Equal(10, PlayerData.NextCompetitorScore);
 			Assert.False(scene.bars.leaderboardAnimator.enabled);
 		}
+
+		[Fact]
+		public void FriendsBoardRanksTheBestAndCrownsTheLeader()
+		{
+			Do("virtual", "facebook 77 Ann user_friends publish_actions", "launch");
+			Play(5);
+			Do("enter death", "wait 0.1");
+			Assert.Equal(5, Facebook.FacebookSession.scores["77"]);
+			Assert.True(LeaderboardLoader.Instance.GetLeader().isLocal);
+			Assert.Equal("Marie", LeaderboardLoader.Instance.GetNext().name);
+			Assert.Equal("Alex", LeaderboardLoader.Instance.GetCurrent().name);
+			Assert.True(PlayerData.AdsDisabled);
+			Assert.Equal(1, PlayerPrefs.GetInt("AdsDisabled"));
+			Assert.Contains("number1AmongFriendsSound", Do("wait 0.5"));
+			Assert.True(BannerManager.Instance.banner.activeSelf);
+			Assert.Contains("#1", BannerManager.Instance.message.text);
+			Assert.False(BannerShows());
+		}
+
+		[Fact]
+		public void GameServiceButtonsSignInAndOpenTheLeaderboard()
+		{
+			Do("pref BestScore 1", "refuse", "launch", "player p1 Bob 3");
+			Assert.False(Social.localUser.authenticated);
+			Social.localUser.refuses = false;
+			Assert.Equal("gameCenter is not shown\n", Do("press gameCenter"));
+			Do("press noAds");
+			Assert.True(Social.localUser.authenticated);
+			Assert.Equal("f", PlayerPrefs.GetString("GameCenterDisabled"));
+			Assert.Equal("Bob", SocialModule.NextOpponents["p1"].name);
+			Social.localUser.authenticated = false;
+			Play(1);
+			GameOver();
+			SocialModule.NextOpponents = null;
+			Assert.Contains("click", Do("press gameCenter"));
+			Assert.True(Social.localUser.authenticated);
+			Assert.Equal("Bob", SocialModule.NextOpponents["p1"].name);
+		}
+
+		[Fact]
+		public void NoAdsMenuComesAndGoes()
+		{
+			Do("pref BestScore 1", "launch", "wait 1");
+			Assert.True(scene.restoreButton.gameObject.activeSelf);
+			Do("press noAdsLabel", "wait 1.5");
+			Assert.Equal(MenuManager.MenuState.NoAdsMenu, scene.menu.state);
+			Assert.Equal(-8f, scene.menu.mainCamera.transform.position.x, 2);
+			Assert.Equal(new[] { 0.05f, 0.95f }, scene.menu.mainLoopMixer.weights);
+			Assert.False(scene.restoreButton.gameObject.activeSelf || scene.menu.quoteAnimator.gameObject.activeSelf);
+			Assert.Contains("pressFX, click", Do("press buy"));
+			Do("press back", "tap");
+			Assert.Equal(MenuManager.MenuState.MainMenu, scene.menu.state);
+			Do("wait 1.5");
+			Assert.Equal(0f, scene.menu.mainCamera.transform.position.x, 2);
+			Assert.Equal(new[] { 1f, 0f }, scene.menu.mainLoopMixer.weights);
+			Assert.False(scene.menu.noAdsMenu.activeSelf);
+			Assert.True(scene.menu.quoteAnimator.gameObject.activeSelf);
+			Assert.Equal(1f, scene.noAdsButton.transform.localScale.x);
+			scene.buyButton.OnClick();
+			Assert.DoesNotContain("pressFX", Do("tap"));
+			Assert.Equal(MenuManager.MenuState.Gameplay, scene.menu.state);
+		}
+
+		[Fact]
+		public void SoundButtonMutesAndTheLogoShakeFollows()
+		{
+			Do("pref BestScore 1", "launch", "wait 0.5", "press sound", "wait 0.6");
+			Assert.True(AudioListener.pause);
+			Assert.Null(scene.menu.logoAnimator.states[1]);
+			Assert.Equal(0f, scene.menu.logoAnimator.weights[1]);
+			Assert.Contains("click", Do("press sound"));
+			Assert.False(AudioListener.pause);
+			Assert.Equal(1f, scene.menu.logoAnimator.weights[1]);
+			scene.menu.logoAnimator.gameObject.SetActive(false);
+			Do("press noAdsLabel", "press back", "wait 2");
+			Assert.Equal("Logo Game Shaking", scene.menu.logoAnimator.states[1]);
+		}
+
+		[Fact]
+		public void InterstitialEveryThirdGamePausesTheSoundUntilItCloses()
+		{
+			Do("launch");
+			for (int game = 1; game <= 3; game++)
+			{
+				Play(1);
+				Do("enter death", "wait 1.4");
+				Assert.False(AudioListener.pause);
+				Assert.True(BannerShows());
+				Do("wait 0.2");
+				Assert.Equal(game == 3, AudioListener.pause);
+				Do("wait 3");
+				Assert.False(AudioListener.pause);
+				Restart();
+			}
+			scene.menu.HideAds();
+			Assert.False(BannerShows());
+		}
+
+		[Fact]
+		public void ButtonsPulseWithTheMusicShrinkOnHideAndRestWhilePressed()
+		{
+			Do("pref BestScore 1", "launch", "wait 0.1");
+			Transform noAds = scene.noAdsButton.transform;
+			noAds.localScale = Vector3.one * 2f;
+			Do("down noAds");
+			Assert.Equal(1f, noAds.localScale.x);
+			noAds.localScale = Vector3.one * 2f;
+			Do("wait 0.1");
+			Assert.Equal(2f, noAds.localScale.x);
+			Do("up noAds");
+			Assert.Equal(1f, noAds.localScale.x);
+			Assert.Equal(new float[64], SoundButton.Samples);
+			Do("tap", "wait 0.1");
+			Assert.InRange(noAds.localScale.x, 0.1f, 0.99f);
+			Do("wait 0.2");
+			Assert.Equal(0f, noAds.localScale.x);
+		}
+
+		[Fact]
+		public void SettingsClicksAndResetClearsTheSavedData()
+		{
+			Do("pref BestScore 3", "launch");
+			Assert.Contains("played: click", Do("press settings"));
+			Do("press reset");
+			Assert.Equal(-1, PlayerPrefs.GetInt("BestScore", -1));
+		}
+
+		[Fact]
+		public void IsnResultsParseCodeAndDescription()
+		{
+			ISN_Error error = new ISN_Error("5|Timeout|later");
+			Assert.Equal(5, error.Code);
+			Assert.Equal("Timeout", error.Description);
+			ISN_Result failed = new ISN_Result("3|Denied");
+			Assert.True(failed.IsFailed);
+			Assert.Equal("Denied", failed.Error.Description);
+			Assert.True(new ISN_Result(true).IsSucceeded);
+			Assert.True(new ISN_Result((ISN_Error)null).IsFailed);
+		}
+
+		[Fact]
+		public void MenuRollSpinsAndMirrorsHalfTheTimeOnceTheBestIsPastOne()
+		{
+			Do("pref BestScore 1", "launch", "wait 1");
+			Rigidbody2D body = scene.roll.GetComponent<Rigidbody2D>();
+			Assert.True(body.isKinematic);
+			Assert.InRange(body.rotation, -260f, -240f);
+			PlayerData.BestScore = 2;
+			int mirrored = 0;
+			for (int launch = 0; launch < 12; launch++)
+			{
+				UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+				Do("wait 0.1");
+				if (scene.roll.transform.position.x == 0.82f)
+				{
+					mirrored++;
+					Assert.True(scene.roll.GetComponent<Rigidbody2D>().rotation > 0f);
+				}
+			}
+			Assert.InRange(mirrored, 1, 11);
+		}
 	}
 }

@@ -12,10 +12,16 @@ public class OpponentLabel : MonoBehaviour {
   private Animator m_animator;
 
   /// <summary>
-  /// Shows the score against SocialModule.NextOpponentScore, e.g. "3 / 5".
+  /// Shows the score against SocialModule.NextOpponentScore, e.g. "3 / 5"; nothing with no
+  /// opponent left.
   /// </summary>
   public void UpdateProgress(int score) {
-    progressLabel.text = score + " / " + SocialModule.NextOpponentScore;
+    if (SocialModule.NextOpponentScore == -1) {
+      progressLabel.text = string.Empty;
+    }
+    else {
+      progressLabel.text = score + " / " + SocialModule.NextOpponentScore;
+    }
   }
 
   /// <summary>
