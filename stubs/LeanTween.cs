@@ -121,23 +121,27 @@ public static class LeanTween
 
 	public static LTDescr moveLocalX(GameObject gameObject, float to, float time)
 	{
-		float from = 0f;
-		return Add(gameObject, time, () => from = gameObject.transform.localPosition.x, t =>
-		{
-			Vector3 position = gameObject.transform.localPosition;
-			position.x = from + (to - from) * t;
-			gameObject.transform.localPosition = position;
-		});
+		return MoveLocal(gameObject, 0, to, time);
 	}
 
 	public static LTDescr moveLocalY(GameObject gameObject, float to, float time)
 	{
+		return MoveLocal(gameObject, 1, to, time);
+	}
+
+	/// <summary>
+	/// Moves the local position along x (axis 0) or y (axis 1).
+	/// </summary>
+	private static LTDescr MoveLocal(GameObject gameObject, int axis, float to, float time)
+	{
 		float from = 0f;
-		return Add(gameObject, time, () => from = gameObject.transform.localPosition.y, t =>
+		Transform transform = gameObject.transform;
+		return Add(gameObject, time, () => from = axis == 0 ? transform.localPosition.x : transform.localPosition.y, t =>
 		{
-			Vector3 position = gameObject.transform.localPosition;
-			position.y = from + (to - from) * t;
-			gameObject.transform.localPosition = position;
+			Vector3 position = transform.localPosition;
+			if (axis == 0) position.x = from + (to - from) * t;
+			else position.y = from + (to - from) * t;
+			transform.localPosition = position;
 		});
 	}
 

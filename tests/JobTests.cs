@@ -76,6 +76,7 @@ namespace Tests
 			Assert.Equal("mainLoop", scene.menu.mainLoop.clip.name);
 			Assert.Contains("mainLoopNewRecord, newRecord", Do("enter right"));
 			Assert.Equal("New Record!", scene.menu.goBestScore.text);
+			Assert.True(scene.menu.goBestScore.GetComponent<Flicker>().enabled);
 			Assert.Equal(3, PlayerData.BestScore);
 		}
 
@@ -87,6 +88,7 @@ namespace Tests
 			Do("enter death", "wait 0.9");
 			Assert.Equal(MenuManager.MenuState.GameOver, scene.menu.state);
 			Assert.Equal("Best: 2", scene.menu.goBestScore.text);
+			Assert.Equal(1f, scene.menu.goBestScore.color.a);
 			Assert.Equal(2, PlayerPrefs.GetInt("BestScore"));
 			Assert.True(BannerShows());
 			Assert.False(scene.menu.goTapToRestart.activeSelf);

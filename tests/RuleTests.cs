@@ -84,6 +84,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void FacebookUserIsTheLocalScoreWithoutVirtualFriends()
+		{
+			Do("facebook 77 Ann user_friends publish_actions", "launch");
+			Play(2);
+			GameOver();
+			Assert.Equal(2, Facebook.FacebookSession.scores["77"]);
+			Assert.Equal("Ann", LeaderboardLoader.Instance.GetLeader().name);
+		}
+
+		[Fact]
 		public void NoOpponentAboveTheBestClearsTheLabel()
 		{
 			Do("pref BestScore 9", "player p1 Bob 3", "player p2 Cid 9", "launch", "tap", "wait 1.1");
