@@ -92,6 +92,9 @@ namespace Example
 				case "facebook":
 					FacebookSession.SignIn(words[1], words[2], words.Skip(3).ToArray());
 					return words[2] + " is signed in to Facebook\n";
+				case "result":
+					ISN_Result result = words[1] == "ok" ? new ISN_Result(true) : new ISN_Result(words[1]);
+					return result.IsSucceeded ? "result: succeeded\n" : "result: failed, error " + result.Error.Code + ": " + result.Error.Description + "\n";
 				case "pref":
 					int number;
 					if (int.TryParse(words[2], out number)) PlayerPrefs.SetInt(words[1], number);
@@ -124,7 +127,7 @@ namespace Example
 					(words[1] == "left" ? scene.leftBra : scene.rightBra).gameObject.SendMessage("OnJointBreak2D");
 					break;
 				default:
-					return "lines: launch, wait S, tap, press|down|up NAME, enter|exit left|right|death, break left|right, virtual, player ID NAME SCORE, refuse, facebook ID NAME PERMISSION..., pref KEY VALUE\n";
+					return "lines: launch, wait S, tap, press|down|up NAME, enter|exit left|right|death, break left|right, result ok|CODE|DESCRIPTION, virtual, player ID NAME SCORE, refuse, facebook ID NAME PERMISSION..., pref KEY VALUE\n";
 			}
 			return Screen();
 		}
@@ -156,6 +159,7 @@ namespace Example
 			if (Time.timeScale != 1f) screen.Append(", time x" + Time.timeScale.ToString("0.##", CultureInfo.InvariantCulture));
 			if (AudioListener.pause) screen.Append(", sound paused");
 			screen.Append(", camera " + menu.mainCamera.transform.position);
+			screen.Append(", roll at " + scene.roll.transform.position + " turned " + scene.roll.GetComponent<Rigidbody2D>().rotation.ToString("0", CultureInfo.InvariantCulture));
 			screen.Append(", music " + menu.mainLoop.clip.name);
 			if (menu.mainLoopMixer.weights != null) screen.Append(" mix " + string.Join("/", menu.mainLoopMixer.weights));
 			screen.Append("\n  shows:");
@@ -168,6 +172,7 @@ namespace Example
 				if (!string.IsNullOrEmpty(shown)) screen.Append(" " + go.name + " \"" + shown + "\"");
 				else if (scene.pictures.Contains(go)) screen.Append(" " + go.name);
 				else continue;
+				if (go.transform.localScale.x != 1f) screen.Append(" x" + go.transform.localScale.x.ToString("0.##", CultureInfo.InvariantCulture));
 				if (animator != null && animator.states[1] != null && animator.weights[1] > 0f) screen.Append(" (" + animator.states[1] + ")");
 				screen.Append(";");
 			}

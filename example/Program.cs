@@ -3,7 +3,7 @@ using System;
 namespace Example
 {
 	/// <summary>
-	/// Reads typed lines and prints what the screen shows after each.
+	/// Reads typed lines and prints what the screen shows after each, or the error a line ran into.
 	/// </summary>
 	public static class Program
 	{
@@ -15,7 +15,14 @@ namespace Example
 			{
 				if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
 				Console.WriteLine("> " + line);
-				Console.Write(host.Line(line));
+				try
+				{
+					Console.Write(host.Line(line));
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("error: " + e.GetBaseException().Message);
+				}
 			}
 		}
 	}

@@ -307,6 +307,7 @@ namespace Example
 			roll.gameObject.AddComponent<Rigidbody2D>();
 			roll.shakeLabelAnimation = roll.gameObject.AddComponent<Animation>();
 			roll.playerController = player;
+			player.moneyRoll = roll;
 			roll.menuManager = menu;
 			roll.currentScoreAnimator = menu.scoreTextAnimator;
 			roll.scoreText = menu.scoreText;

@@ -43,6 +43,7 @@ namespace Tests
 			Assert.True(scene.menu.opponentLabel.isActiveAndEnabled);
 			Assert.False(scene.menu.mainMenu.activeSelf);
 			Assert.Equal(1, PlayerData.TimesPlayed);
+			Assert.False(scene.roll.GetComponent<Rigidbody2D>().isKinematic);
 		}
 
 		[Fact]

@@ -7,6 +7,7 @@ namespace ElreFen {
 /// </summary>
 public class PlayerController : MonoBehaviour {
   public MenuManager menuManager;
+  public MoneyRoll moneyRoll;
 
   private bool m_isPlaying;
   private LTDescr m_tapCooldown;
@@ -38,6 +39,8 @@ public class PlayerController : MonoBehaviour {
       PlayerData.TimesPlayed++;
       PlayerData.HasBeatenTheRecord = false;
       m_isPlaying = true;
+      // The roll stops its menu spin and falls to physics.
+      moneyRoll.GetComponent<Rigidbody2D>().isKinematic = false;
       menuManager.GoToGameplayFromMainMenu();
     }
     else if (menuManager.state == MenuManager.MenuState.Gameplay) {
