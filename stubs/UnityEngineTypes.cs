@@ -60,7 +60,6 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float InverseLerp(float a, float b, float value) { return a == b ? 0f : Clamp01((value - a) / (b - a)); }
 		public static int Abs(int value) { return Math.Abs(value); }
-		public static float Abs(float value) { return Math.Abs(value); }
 	}
 
 	public static class Random

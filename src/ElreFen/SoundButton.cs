@@ -37,12 +37,12 @@ public class SoundButton : MonoBehaviour {
   }
 
   public void OnClick() {
+    clickSound.Play();
     AudioListener.pause = !AudioListener.pause;
     if (IsMuted()) {
       menuManager.OnSoundDisabled();
     }
     else {
-      clickSound.Play();
       menuManager.OnSoundEnabled();
     }
   }
