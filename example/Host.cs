@@ -93,7 +93,7 @@ namespace Example
 					FacebookSession.SignIn(words[1], words[2], words.Skip(3).ToArray());
 					return words[2] + " is signed in to Facebook\n";
 				case "result":
-					ISN_Result result = words[1] == "ok" ? new ISN_Result(true) : new ISN_Result(words[1]);
+					ISN_Result result = words[1] == "ok" ? new ISN_Result(true) : new ISN_Result(line.Substring(line.IndexOf(words[0]) + words[0].Length).Trim());
 					return result.IsSucceeded ? "result: succeeded\n" : "result: failed, error " + result.Error.Code + ": " + result.Error.Description + "\n";
 				case "pref":
 					int number;
@@ -140,7 +140,7 @@ namespace Example
 		{
 			KeyValuePair<GameObject, Action> button;
 			if (!scene.buttons.TryGetValue(name, out button)) return "no " + name + " here: " + string.Join(", ", scene.buttons.Keys) + "\n";
-			if (!button.Key.activeInHierarchy) return name + " is not shown\n";
+			if (!button.Key.activeInHierarchy || button.Key.transform.localScale.x == 0f) return name + " is not shown\n";
 			if (message == null) button.Value();
 			else button.Key.SendMessage(message);
 			Frame();
