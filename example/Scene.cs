@@ -232,8 +232,8 @@ namespace Example
 
 			menu.goBestScore = Mesh("goBestScore", null);
 			menu.goBestScore.gameObject.AddComponent<Flicker>().enabled = false;
-			menu.goShareButton = Make("share", menu.gameOverMenu);
-			menu.goTwitterButton = Make("twitter", menu.gameOverMenu);
+			menu.goShareButton = Picture("share", menu.gameOverMenu);
+			menu.goTwitterButton = Picture("twitter", menu.gameOverMenu);
 			menu.goPlayButton = Make("play", menu.gameOverMenu);
 			Button("play", menu.goPlayButton, menu.OnRestartPlayClicked);
 			menu.goTapToRestart = Mesh("goTapToRestart", menu.gameOverMenu, "TAP TO RESTART").gameObject;

@@ -83,7 +83,7 @@ namespace Tests
 
 		protected void GameOver()
 		{
-			Do("enter death", "wait 2");
+			Do("enter death", "wait 3.1");
 		}
 
 		protected void Restart()

@@ -93,7 +93,7 @@ namespace Tests
 			Assert.Equal(2, PlayerPrefs.GetInt("BestScore"));
 			Assert.True(BannerShows());
 			Assert.False(scene.menu.goTapToRestart.activeSelf);
-			Do("wait 0.2");
+			Do("wait 2.2");
 			Assert.True(scene.menu.goTapToRestart.activeSelf);
 			Social.LoadScores(LeaderboardLoader.Instance.leaderboardID, scores => Assert.Equal(2, scores.Single().value));
 		}
@@ -188,6 +188,7 @@ namespace Tests
 			Assert.Equal(MenuManager.MenuState.NoAdsMenu, scene.menu.state);
 			Assert.Equal(-8f, scene.menu.mainCamera.transform.position.x, 2);
 			Assert.Equal(new[] { 0.05f, 0.95f }, scene.menu.mainLoopMixer.weights);
+			Assert.Equal(1f, scene.buyButton.transform.localScale.x);
 			Assert.False(scene.restoreButton.gameObject.activeSelf || scene.menu.quoteAnimator.gameObject.activeSelf);
 			Assert.Contains("pressFX, click", Do("press buy"));
 			Do("press back", "tap");

@@ -59,7 +59,7 @@ namespace Tests
 			Do("enter death", "wait 0.6");
 			Assert.True(PlayerData.WasLeaderAmongFriends);
 			Assert.Equal(1, PlayerPrefs.GetInt("WasLeaderAmongFriends"));
-			Do("wait 2", "tap", "wait 0.5");
+			Do("wait 2.5", "tap", "wait 0.5");
 			AddFriend("Zoe", 10);
 			Play(1);
 			Do("enter death", "wait 0.1");

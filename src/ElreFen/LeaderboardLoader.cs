@@ -401,6 +401,10 @@ namespace ElreFen
 			}
 			else if(virtualization)
 			{
+				if(onFinished != null)
+				{
+					onFinished.Invoke(DownloadResult.Success);
+				}
 				return;
 			}
 
@@ -428,11 +432,14 @@ namespace ElreFen
 				
 				SortScores();
 
+				if(onFinished != null)
+				{
+					onFinished.Invoke(DownloadResult.Success);
+				}
 				return;
 			}
 
-			// With virtualization on the callback is never invoked; otherwise it always reports
-			// failure.
+			// Without virtualization it always reports failure.
 			if(onFinished != null)
 			{
 				onFinished.Invoke(DownloadResult.Failure);

@@ -512,7 +512,6 @@ public class MenuManager : MonoBehaviour {
     tutorialHint.SetActive(false);
     m_pollingForScorePulse = true;
     m_hasShownNewRecord = false;
-    PlayerData.DontShowLBFingerHint = true;
 
     // Only the first call made during gameplay opens the game-over menu and notifies
     // playerController.
@@ -545,6 +544,7 @@ public class MenuManager : MonoBehaviour {
       goBestScore.gameObject.SetActive(true);
       playerController.OnGameOver();
     }
+    PlayerData.DontShowLBFingerHint = true;
   }
 
   /// <summary>
