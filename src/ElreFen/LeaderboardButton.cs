@@ -170,7 +170,7 @@ namespace ElreFen
 
 			// With min 20, max 98.9, best 6 and competitor 8: t = 0.75, so height = 20 + 0.75 *
 			// 78.9 = 79.175.
-			float height = Mathf.Lerp(minPlayerBarHeight, maxPlayerBarHeight, (float)PlayerData.BestScore / (float)PlayerData.NextCompetitorScore);
+			float height = Mathf.Lerp(minPlayerBarHeight, maxPlayerBarHeight, (float)PlayerData.BestScore / PlayerData.NextCompetitorScore);
 
 			var sizeDelta = playerBar.sizeDelta;
 
@@ -214,7 +214,7 @@ namespace ElreFen
 		private void UpdatePlayerBar() 
 		{
 			//calculate size depending on user score, from min to max
-			float height = Mathf.Lerp(minPlayerBarHeight, maxPlayerBarHeight, (float)PlayerData.BestScore / (float)PlayerData.NextCompetitorScore);
+			float height = Mathf.Lerp(minPlayerBarHeight, maxPlayerBarHeight, (float)PlayerData.BestScore / PlayerData.NextCompetitorScore);
 
 			var sizeDelta = playerBar.sizeDelta;
 
@@ -270,10 +270,10 @@ namespace ElreFen
 
 			LeanTween.moveLocalY(playerBar.gameObject, 23.1f, 1.0f).setEase(LeanTweenType.easeOutQuint);
 
-			var pos1 = unknownEnemyBar.anchoredPosition;
-			pos1.y = -100f;
-			unknownEnemyBar.anchoredPosition = pos1;
-			enemyBar.anchoredPosition = pos1;
+			var enemyBarPosition = unknownEnemyBar.anchoredPosition;
+			enemyBarPosition.y = -100f;
+			unknownEnemyBar.anchoredPosition = enemyBarPosition;
+			enemyBar.anchoredPosition = enemyBarPosition;
 
 			int enemyScore = 10;
 
@@ -304,7 +304,7 @@ namespace ElreFen
 			float deltaScoreInRun = PlayerData.BestScore - PlayerData.LastBestScore;
 
 			//calculate final sizes for player bar
-			float playerBarSizeInitial = Mathf.Lerp(minPlayerBarHeight, maxPlayerBarHeight, (float)PlayerData.LastBestScore / (float)enemyScore);
+			float playerBarSizeInitial = Mathf.Lerp(minPlayerBarHeight, maxPlayerBarHeight, (float)PlayerData.LastBestScore / enemyScore);
 
 			//set initial size
 			var playerBarSize = playerBar.sizeDelta;
@@ -341,7 +341,7 @@ namespace ElreFen
 				});
 
 				//final values for player bar depending on score
-				float playerBarSizeFinal = Mathf.Lerp(minPlayerBarHeight, maxPlayerBarHeight, (float)PlayerData.BestScore / (float)enemyScore);
+				float playerBarSizeFinal = Mathf.Lerp(minPlayerBarHeight, maxPlayerBarHeight, (float)PlayerData.BestScore / enemyScore);
 				
 				// The next ShowButton starts from this best. playerBarScore.text still holds the
 				// old last best, which is parsed below.
@@ -349,7 +349,7 @@ namespace ElreFen
 
 				//save current initial score to use it in lerp on final score,
 				int scoreInt = int.Parse(playerBarScore.text);
-				float savedScore = (float)scoreInt;
+				float savedScore = scoreInt;
 				
 				//make bar flash while updating score
 				var savedColor = playerBarFill.color;
@@ -367,7 +367,7 @@ namespace ElreFen
 					{
 						// Height follows the counting score. From 30 to 40, a score of 35 puts the
 						// bar halfway between the initial and final heights.
-						playerBarSize.y = Mathf.Lerp(playerBarSizeInitial, playerBarSizeFinal, Mathf.InverseLerp(savedScore, (float)PlayerData.BestScore, currentScoreFloat));
+						playerBarSize.y = Mathf.Lerp(playerBarSizeInitial, playerBarSizeFinal, Mathf.InverseLerp(savedScore, PlayerData.BestScore, currentScoreFloat));
 						playerBar.sizeDelta = playerBarSize;
 					}
 					
@@ -381,7 +381,7 @@ namespace ElreFen
 						playerBarScore.text = currentScore.ToString();
 						scoreInt = currentScore;
 					}
-				}, (float)scoreInt, (float)PlayerData.BestScore, 0.7f).setEase(LeanTweenType.easeInOutQuad).setDelay(0.6f);
+				}, scoreInt, PlayerData.BestScore, 0.7f).setEase(LeanTweenType.easeInOutQuad).setDelay(0.6f);
 				
 				if(PlayerData.BestScore > PlayerData.NextCompetitorScore)
 				{
