@@ -78,9 +78,9 @@ public class NoAdsButton : MonoBehaviour {
         if (m_animator.GetCurrentAnimatorStateInfo(0).shortNameHash == m_normalStateHash) {
           // Needs at least 5 samples. The sum is clamped to 0.4, so the scale stays between 1 and
           // 1.4, and it applies only in the idle state while not pressed.
-          float sample = SoundButton.Samples[3] + SoundButton.Samples[2] + SoundButton.Samples[4];
-          sample = Mathf.Clamp(sample, 0f, 0.4f);
-          transform.localScale = new Vector3(1f + sample, 1f + sample, 1f + sample);
+          float scaleOffset = SoundButton.Samples[3] + SoundButton.Samples[2] + SoundButton.Samples[4];
+          scaleOffset = Mathf.Clamp(scaleOffset, 0f, 0.4f);
+          transform.localScale = new Vector3(1f + scaleOffset, 1f + scaleOffset, 1f + scaleOffset);
         }
       }
     }

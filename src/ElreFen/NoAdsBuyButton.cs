@@ -73,12 +73,12 @@ namespace ElreFen
 				{
 					if (m_animator.GetCurrentAnimatorStateInfo(0).shortNameHash == m_normalStateHash)
 					{
-						// Sums bins 2 to 4 rather than averaging them. The clamp to 0–0.4 makes the
-						// scale run from 1 to 1.4, as the other buttons pulse.
-						float average = SoundButton.Samples[3] + SoundButton.Samples[2] + SoundButton.Samples[4];
+						// Sums bins 2 to 4. The clamp to 0–0.4 makes the scale run from 1 to 1.4, as the
+						// other buttons pulse.
+						float scaleOffset = SoundButton.Samples[3] + SoundButton.Samples[2] + SoundButton.Samples[4];
 					
-						average = Mathf.Clamp(average, 0f, 0.4f);
-						transform.localScale = new Vector3(1f + average, 1f + average, 1f + average);
+						scaleOffset = Mathf.Clamp(scaleOffset, 0f, 0.4f);
+						transform.localScale = new Vector3(1f + scaleOffset, 1f + scaleOffset, 1f + scaleOffset);
 					}
 				}
 			}

@@ -71,9 +71,9 @@ namespace ElreFen
             if(m_animator.GetCurrentAnimatorStateInfo(0).shortNameHash != m_normalStateHash)
                 return;
 
-            float x = SoundButton.Samples[3] + SoundButton.Samples[2] + SoundButton.Samples[4];
-            x = Mathf.Clamp(x, 0.0f, 0.4f);
-            transform.localScale = new Vector3(1.0f + x, 1.0f + x, 1.0f + x);
+            float scaleOffset = SoundButton.Samples[3] + SoundButton.Samples[2] + SoundButton.Samples[4];
+            scaleOffset = Mathf.Clamp(scaleOffset, 0.0f, 0.4f);
+            transform.localScale = new Vector3(1.0f + scaleOffset, 1.0f + scaleOffset, 1.0f + scaleOffset);
         }
     }
 }

@@ -60,8 +60,8 @@ namespace ElreFen
             if (m_animator.GetCurrentAnimatorStateInfo(0).shortNameHash != m_normalStateHash)
                 return;
 
-            float x = SoundButton.Samples[3] + SoundButton.Samples[2] + SoundButton.Samples[4];
-            transform.localScale = new Vector3(1.0f + x, 1.0f + x, 1.0f + x);
+            float scaleOffset = SoundButton.Samples[3] + SoundButton.Samples[2] + SoundButton.Samples[4];
+            transform.localScale = new Vector3(1.0f + scaleOffset, 1.0f + scaleOffset, 1.0f + scaleOffset);
         }
     }
 }
