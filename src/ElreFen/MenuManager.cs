@@ -182,13 +182,13 @@ public class MenuManager : MonoBehaviour {
     // After a restart, fade in from the camera background colour over 0.3 s. This continues the
     // 0.3 s fade-out started in OnRestartPlayClicked.
     if (HasRestarted) {
-      Color emptyColor = Camera.main.backgroundColor;
-      emptyColor.a = 1f;
-      overlay.color = emptyColor;
+      Color overlayColor = Camera.main.backgroundColor;
+      overlayColor.a = 1f;
+      overlay.color = overlayColor;
       overlay.gameObject.SetActive(true);
       LeanTween.value(gameObject, delegate(float alpha) {
-        emptyColor.a = alpha;
-        overlay.color = emptyColor;
+        overlayColor.a = alpha;
+        overlay.color = overlayColor;
       }, 1f, 0f, 0.3f).setOnComplete(delegate() {
         overlay.gameObject.SetActive(false);
       });
@@ -224,13 +224,13 @@ public class MenuManager : MonoBehaviour {
 
       HZInterstitialAd.SetDisplayListener(listener);
 
-      Color emptyColor = Camera.main.backgroundColor;
-      emptyColor.a = 1f;
-      overlay.color = emptyColor;
+      Color overlayColor = Camera.main.backgroundColor;
+      overlayColor.a = 1f;
+      overlay.color = overlayColor;
       overlay.gameObject.SetActive(true);
       LeanTween.value(gameObject, delegate(float alpha) {
-        emptyColor.a = alpha;
-        overlay.color = emptyColor;
+        overlayColor.a = alpha;
+        overlay.color = overlayColor;
       }, 1f, 0f, 1f).setOnComplete(delegate() {
         overlay.gameObject.SetActive(false);
       });
@@ -317,13 +317,13 @@ public class MenuManager : MonoBehaviour {
 
     // Fades to the background colour over 0.3 s. The reload at 0.4 s comes after the fade, so the
     // old scene is never seen unfaded.
-    Color emptyColor = Camera.main.backgroundColor;
-    emptyColor.a = 0f;
-    overlay.color = emptyColor;
+    Color overlayColor = Camera.main.backgroundColor;
+    overlayColor.a = 0f;
+    overlay.color = overlayColor;
     overlay.gameObject.SetActive(true);
     LeanTween.value(gameObject, delegate(float alpha) {
-      emptyColor.a = alpha;
-      overlay.color = emptyColor;
+      overlayColor.a = alpha;
+      overlay.color = overlayColor;
     }, 0f, 1f, 0.3f);
 
     LeanTween.delayedCall(0.4f, delegate() {
@@ -378,16 +378,16 @@ public class MenuManager : MonoBehaviour {
         m_showingTutorial = false;
         tutorialHintFlicker.enabled = false;
         // Color is a struct. The closure changes its own copy and writes it back on each step.
-        Color emptyColor = tutorialHintSprite.color;
+        Color hintColor = tutorialHintSprite.color;
         LeanTween.value(tutorialHint, delegate(float alpha) {
-          emptyColor.a = alpha;
-          tutorialHintSprite.color = emptyColor;
-        }, emptyColor.a, 0f, 0.1f);
-        Color emptyColor2 = tutorialHintHand.color;
+          hintColor.a = alpha;
+          tutorialHintSprite.color = hintColor;
+        }, hintColor.a, 0f, 0.1f);
+        Color handColor = tutorialHintHand.color;
         LeanTween.value(tutorialHint, delegate(float alpha) {
-          emptyColor2.a = alpha;
-          tutorialHintHand.color = emptyColor2;
-        }, emptyColor2.a, 0f, 0.1f).setOnComplete(delegate() {
+          handColor.a = alpha;
+          tutorialHintHand.color = handColor;
+        }, handColor.a, 0f, 0.1f).setOnComplete(delegate() {
           tutorialHint.SetActive(false);
         });
       }
@@ -554,7 +554,6 @@ public class MenuManager : MonoBehaviour {
   /// </summary>
   public void UpdateNextOpponentLabel() {
     if (SocialModule.NextOpponents != null) {
-      Dictionary<string, SocialModule.OpponentRecord>.KeyCollection keys = SocialModule.NextOpponents.Keys;
       string opponentName = String.Empty;
       int score = int.MaxValue;
       SocialModule.OpponentRecord opponentRecord = null;
