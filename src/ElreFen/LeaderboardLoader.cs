@@ -274,16 +274,16 @@ namespace ElreFen
 			// The local score is appended after the cache, so it must not also be stored in
 			// m_scoreCache or it would be ranked twice. Throws if m_scoreCache or m_localScore is
 			// null, so DownloadScores and SetLocalUserData must run first.
-			List<PlayerData.LeaderboardScore> m_dataList = new List<PlayerData.LeaderboardScore>();	
+			List<PlayerData.LeaderboardScore> dataList = new List<PlayerData.LeaderboardScore>();	
 			foreach(KeyValuePair<string, PlayerData.LeaderboardScore> score in m_scoreCache)
 			{
-				m_dataList.Add(score.Value);
+				dataList.Add(score.Value);
 			}
-			m_dataList.Add(m_localScore);
+			dataList.Add(m_localScore);
 
 			// Sorts descending by score. Equal scores keep no defined order and still get distinct
 			// ranks, so a tie can rank the local player first or second.
-			m_dataList.Sort((a, b) => 
+			dataList.Sort((a, b) => 
 				b.score.CompareTo(a.score)
 			);
 
@@ -293,17 +293,17 @@ namespace ElreFen
 			// Defaults to the local score; overwritten by whichever entry lands on rank 1.
 			m_leader = m_localScore;
 
-			for(int i = 0; i < m_dataList.Count; i ++)
+			for(int i = 0; i < dataList.Count; i ++)
 			{
-				PlayerData.LeaderboardScore score = m_dataList[i];
+				PlayerData.LeaderboardScore score = dataList[i];
 				// Ranks are 1-based list positions, so lowestRank below ends equal to the list
 				// count.
 				score.rank = i + 1;
 			}
 
-			for(int i = 0; i < m_dataList.Count; i ++)
+			for(int i = 0; i < dataList.Count; i ++)
 			{
-				PlayerData.LeaderboardScore score = m_dataList[i];
+				PlayerData.LeaderboardScore score = dataList[i];
 
 				// Starts at 1 and only grows, so m_last is never updated when the list has a
 				// single entry and keeps its previous value.
@@ -349,7 +349,7 @@ namespace ElreFen
 				m_current = bestScores [1];
 
 				// With only two entries there is no distinct last entry to show.
-				if (m_dataList.Count < 3) 
+				if (dataList.Count < 3) 
 				{
 					m_last = null;
 				}
@@ -369,7 +369,7 @@ namespace ElreFen
 				m_current = bestScores [3];
 				m_next = bestScores [4];
 
-				if (m_dataList.Count == 3) 
+				if (dataList.Count == 3) 
 				{
 					m_current = m_localScore;
 					m_next = bestScores [3];
