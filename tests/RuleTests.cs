@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The rules, branches and error paths that the jobs rest on.
+	/// The rules, branches and error paths that the game's features rest on.
 	/// </summary>
 	public class RuleTests : GameTest
 	{

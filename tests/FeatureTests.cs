@@ -8,9 +8,9 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// One test a job of the game, typed into the example as a player would.
+	/// One test for each thing the game does, typed into the example as a player would.
 	/// </summary>
-	public class JobTests : GameTest
+	public class FeatureTests : GameTest
 	{
 		private static bool BannerShows()
 		{
