@@ -59,7 +59,8 @@ namespace Tests
 			Do("enter death", "wait 0.6");
 			Assert.True(PlayerData.WasLeaderAmongFriends);
 			Assert.Equal(1, PlayerPrefs.GetInt("WasLeaderAmongFriends"));
-			Do("wait 2.5", "tap", "wait 0.5");
+			Do("wait 2.5");
+			Restart();
 			AddFriend("Zoe", 10);
 			Play(1);
 			Do("enter death", "wait 0.1");
@@ -108,7 +109,8 @@ namespace Tests
 			Do("launch");
 			Play(2);
 			GameOver();
-			Do("press bars", "wait 1", "tap", "wait 0.5");
+			Do("press bars", "wait 1");
+			Restart();
 			Play(8);
 			Do("enter death", "wait 2.2");
 			float left = 0f;
@@ -157,7 +159,8 @@ namespace Tests
 			Do("refuse", "launch");
 			Assert.Equal("t", PlayerPrefs.GetString("GameCenterDisabled"));
 			Social.localUser.refuses = false;
-			Do("tap", "enter death", "wait 2", "tap", "wait 0.5");
+			Do("tap", "enter death", "wait 2");
+			Restart();
 			Assert.False(Social.localUser.authenticated);
 		}
 
